@@ -134,7 +134,7 @@ namespace EvdeBakim
 
         public DATA(int problem_num)
         {
-            file_path = "D:/Dropbox/PhD_Code/Docs/Inputs/";
+            file_path = "Docs/Inputs/";
 
             // Opens the scenario file for the given number under the fixed input folder; problem
             // 3, for example, reads "P3_data.txt". The file is read strictly line by line in the

@@ -146,7 +146,7 @@ namespace EvdeBakim
         {
             // The file name holds the current hour and minute, so two reports for the same k and m
             // within one minute write to the same path and the later one replaces the earlier.
-            string Time_Report_FilePath = "D:/Dropbox/PhD_Code/Docs/Outputs/" + "Temp_Summary_P" + data.problem_ID + "_at_k_" + curr_iteration + "_m" + curr_phase + "_" + System.DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
+            string Time_Report_FilePath = "Docs/Outputs/" + "Temp_Summary_P" + data.problem_ID + "_at_k_" + curr_iteration + "_m" + curr_phase + "_" + System.DateTime.Now.ToString("yyyy-MM-dd") + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
             System.IO.TextWriter TOFILE1009 = new System.IO.StreamWriter(Time_Report_FilePath);
             string textt;
             string headerstringg = "iter;phase;obj_value;gap_value;soln_time;delta";

@@ -2415,8 +2415,8 @@ namespace EvdeBakim
         {
             // The file name holds the time of day to the minute, so two runs in the same minute
             // overwrite each other.
-            filepath = "D:/Dropbox/PhD_Code/Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString()
-                + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
+            filepath = "Docs/Outputs/Optimization_Report_P" + data.problem_ID.ToString() + "_at_k_" + curr_iteration.ToString()
+                + "_m" + curr_phase.ToString() + "_" + DateTime.Now.ToString("yyyy-MM-dd") + "_" + DateTime.Now.Hour.ToString() + "." + DateTime.Now.Minute.ToString() + ".csv";
             text = new System.IO.StreamWriter(filepath);
 
             text.WriteLine("OPTIMIZATION ALGORITHM");

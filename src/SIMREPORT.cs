@@ -832,8 +832,8 @@ namespace EvdeBakim
         {
 
             //Print File Name
-            string fileName = "D:/Dropbox/PhD_Code/Docs/Outputs/P" + data.problem_ID.ToString() +
-                            "_R" + rep_ID.ToString() + "_" + DateTime.Now.ToShortDateString() +
+            string fileName = "Docs/Outputs/P" + data.problem_ID.ToString() +
+                            "_R" + rep_ID.ToString() + "_" + DateTime.Now.ToString("yyyy-MM-dd") +
                             "_" + DateTime.Now.Hour.ToString() +
                             "." + DateTime.Now.Minute.ToString() + ".csv";
             // StreamWriter creates or overwrites the file. It throws if the directory does not
