@@ -43,6 +43,7 @@ namespace EvdeBakim
             Console.WriteLine("                    ...........................");
             Console.WriteLine("Central Optimization Model is in Progress"); 
             // The optimization takes this final simulation as input.
+            sol.Central_Optimization(problem_class, dat, simp);
             sol.Optimization_Framework(problem_class,dat,simp);
 
 
