@@ -137,6 +137,12 @@ namespace ILOG.CPLEX
             return result == Solver.ResultStatus.OPTIMAL || result == Solver.ResultStatus.FEASIBLE;
         }
 
+        // Values can only be read from a solution
+        void Require_Solution()
+        {
+            if (!Has_Solution()) throw new InvalidOperationException("No solution exists: " + GetStatus());
+        }
+
         // NOT_SOLVED is what the time limit leaves when no solution was found
         public Status GetStatus()
         {
@@ -153,7 +159,7 @@ namespace ILOG.CPLEX
 
         public double GetValue(INumVar var)
         {
-            if (!Has_Solution()) throw new InvalidOperationException("No solution exists: " + GetStatus());
+            Require_Solution();
             return ((NumVar)var).Var.SolutionValue();
         }
 
@@ -164,7 +170,7 @@ namespace ILOG.CPLEX
 
         public double GetObjValue()
         {
-            if (!Has_Solution()) throw new InvalidOperationException("No solution exists: " + GetStatus());
+            Require_Solution();
             return solver.Objective().Value();
         }
 
