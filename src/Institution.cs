@@ -32,8 +32,9 @@ namespace EvdeBakim
             CapGrouping_list = new List<CapGrouping>();
             the_system = the_sys;
             // The array is only allocated here. Its entries stay null until something stores a
-            // group in them, and lookups on a missing group throw.
-            CapGrouping_array_t_c_rg_cg = new CapGrouping[data.num_t_sim, data.num_c, data.num_rg, 2];
+            // group in them, and lookups on a missing group throw. Level 1 is keyed by resource
+            // group and level 2 by patient group, so the third index spans the larger count.
+            CapGrouping_array_t_c_rg_cg = new CapGrouping[data.num_t_sim, data.num_c, System.Math.Max(data.num_rg, data.num_pg), 2];
         }
     }
 }

@@ -202,7 +202,7 @@ namespace EvdeBakim
         public void Create_CG_Groups(DATA data)
         {
             // N is passed as the grouping level: one pass builds level 1, keyed by resource type,
-            // and a second builds level 2 with the same keys.
+            // and a second builds level 2, keyed by patient group type.
             int N = 1;
             foreach (I_Group ins in Ins_Group_List)
             {
@@ -223,24 +223,22 @@ namespace EvdeBakim
                 }
             }
 
-            // The level 2 groups also take resource types as their grouping type, yet later
-            // lookups match level 2 against patient group types, so both ranges must agree.
+            // The level 2 groups take patient group types as their grouping type, as the later
+            // lookups of level 2 expect.
             N = 2;
 
             foreach (I_Group ins in Ins_Group_List)
             {
                 I_Group my_ins = ins;
 
-                foreach (R_Group res in Res_Group_List)
+                for (int pg_iter = 0; pg_iter < data.num_pg; pg_iter++)
                 {
-                    R_Group my_res = res;
-
                     for (int t = 0; t < data.num_t_opt; t++)
                     {
                         for (int i = 0; i < data.num_c; i++)
                         {
                             // Create CarePlanAltGroup
-                            CG_Group Added_Conceptual_Group = new CG_Group(data, my_ins, i + 1, my_res.RG_Type, N, t + 1);
+                            CG_Group Added_Conceptual_Group = new CG_Group(data, my_ins, i + 1, pg_iter + 1, N, t + 1);
                         }
                     }
                 }
@@ -327,9 +325,9 @@ namespace EvdeBakim
         }
 
         /// <summary>
-        /// A transfer is made for every pair of patient group types, from level 1 type i to level 2
-        /// type j, for each care plan and period: num_pg squared transfers per institution, care
-        /// plan and period.
+        /// A transfer is made from every level 1 resource type i to every level 2 patient group
+        /// type j, for each care plan and period: num_rg times num_pg transfers per institution,
+        /// care plan and period.
         /// </summary>
         public void Create_CT_Group_Objects(DATA data)
         {
@@ -339,14 +337,11 @@ namespace EvdeBakim
                 {
                     for (int time_iter = 0; time_iter < data.num_t_opt; time_iter++)
                     {
-                        for (int pg_iter_1 = 0; pg_iter_1 < data.num_pg; pg_iter_1++)
+                        for (int rg_iter = 0; rg_iter < data.num_rg; rg_iter++)
                         {
                             for (int pg_iter_2 = 0; pg_iter_2 < data.num_pg; pg_iter_2++)
                             {
-                                // Level 1 groups are keyed by resource type, but here they are
-                                // looked up by patient group index, so this relies on the resource
-                                // types covering 1..num_pg.
-                                CG_Group from_group = my_ins.CapGrouping_list.Find(x => x.CarePlanAlt_Type == k + 1 && x.Period == time_iter + 1 && x.CapGrouping_Type == pg_iter_1 + 1 && x.CapGrouping_Level == 1);
+                                CG_Group from_group = my_ins.CapGrouping_list.Find(x => x.CarePlanAlt_Type == k + 1 && x.Period == time_iter + 1 && x.CapGrouping_Type == rg_iter + 1 && x.CapGrouping_Level == 1);
                                 CG_Group to_group = my_ins.CapGrouping_list.Find(x => x.CarePlanAlt_Type == k + 1 && x.Period == time_iter + 1 && x.CapGrouping_Type == pg_iter_2 + 1 && x.CapGrouping_Level == 2);
                                 CT_Group Added_Transfer = new CT_Group(from_group, to_group, 0.0, time_iter + 1, Cplex_Model);
 

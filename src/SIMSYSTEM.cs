@@ -87,7 +87,8 @@ namespace EvdeBakim
 
                         for (int c_iter = 1; c_iter <= data.num_c; c_iter++)
                         {
-                            for (int rg_iter = 1; rg_iter <= data.num_rg; rg_iter++)
+                            //level 2 groupings are keyed by patient group
+                            for (int rg_iter = 1; rg_iter <= (cg_level == 1 ? data.num_rg : data.num_pg); rg_iter++)
                             {
                                 for (int t_iter = 1; t_iter <= data.num_t_sim; t_iter++)
                                 {
@@ -436,19 +437,19 @@ namespace EvdeBakim
 
 
             //initialize states
-            for (int rg_iter = 0; rg_iter < data.num_rg; rg_iter++)
+            for (int ig_iter = 0; ig_iter < data.num_ig; ig_iter++)
             {
                 double num_patients_selecting_ins_ig_truncated = 0;
 
                 for (int c_iter = 0; c_iter < data.num_c; c_iter++)
                 {
                     //accumulate over inst and type over patient types
-                    num_patients_selecting_ins_ig_truncated += this.Selecting_Entering_Patients_ig_c_t[rg_iter, c_iter, curr_period_1];
+                    num_patients_selecting_ins_ig_truncated += this.Selecting_Entering_Patients_ig_c_t[ig_iter, c_iter, curr_period_1];
                 }
 
                 double market_share_ig_truncated = num_patients_selecting_ins_ig_truncated / data.tot_p_agents;
-                this.Ins_Efficiency_Gains_Levels_ig_t[rg_iter, curr_period_1] = data.Calculate_Efficiency_Gain_Level(data, market_share_ig_truncated, curr_period_1);
-            }//end for rg_iter
+                this.Ins_Efficiency_Gains_Levels_ig_t[ig_iter, curr_period_1] = data.Calculate_Efficiency_Gain_Level(data, market_share_ig_truncated, curr_period_1);
+            }//end for ig_iter
 
 
         }//Initialize_Efficiency_Gains_Levels_for_First_Period end method
@@ -755,7 +756,7 @@ namespace EvdeBakim
 
 
             //^select corresponding indices
-            for (int rg_iter = 0; rg_iter < data.num_rg; rg_iter++)
+            for (int ig_iter = 0; ig_iter < data.num_ig; ig_iter++)
             {
                 //^range for loop to compute the ins market state based on the state vars
 
@@ -764,11 +765,11 @@ namespace EvdeBakim
                 for (int c_iter = 0; c_iter < data.num_c; c_iter++)
                 {
                     //accumulate over inst and type over patient types
-                    num_patients_selecting_ins_ig_truncated += this.Selecting_Entering_Patients_ig_c_t[rg_iter, c_iter, t];
+                    num_patients_selecting_ins_ig_truncated += this.Selecting_Entering_Patients_ig_c_t[ig_iter, c_iter, t];
                 }
 
                 double market_share_ig_truncated = Math.Round(num_patients_selecting_ins_ig_truncated / data.tot_p_agents, 8);
-                this.Ins_Efficiency_Gains_Levels_ig_t[rg_iter, t] = data.Calculate_Efficiency_Gain_Level(data, market_share_ig_truncated, t);
+                this.Ins_Efficiency_Gains_Levels_ig_t[ig_iter, t] = data.Calculate_Efficiency_Gain_Level(data, market_share_ig_truncated, t);
 
             }//end for ins_iter
 

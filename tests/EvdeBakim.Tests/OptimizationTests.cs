@@ -117,5 +117,44 @@ namespace EvdeBakim.Tests
                 Assert.True(central.Objective_Value >= 0.99 * utilities - 1e-6, central.Objective_Value + " < " + utilities);
             }
         }
+
+        // A third patient group, or a third resource group, beside two institution groups: each
+        // pair replaces a piece of the shipped scenario
+        public static TheoryData<string[]> Other_Group_Counts = new TheoryData<string[]>
+        {
+            new[] { "Number_of_Patient_Groups 2", "Number_of_Patient_Groups 3",
+                    "PG2 6\nTotal_Patient_Agents 14", "PG2 6\nPG3 4\nTotal_Patient_Agents 18",
+                    "PG2 0.5 1\n\n", "PG2 0.5 1\nPG3 0.5 0.5\n\n" },
+            new[] { "Number_of_Resource_Groups 2", "Number_of_Resource_Groups 3",
+                    "RG2 4\nTotal_Resource_Agents 8", "RG2 4\nRG3 4\nTotal_Resource_Agents 12",
+                    "PG RG1 RG2\nPG1 1 0.5\nPG2 0.5 1", "PG RG1 RG2 RG3\nPG1 1 0.5 0.5\nPG2 0.5 1 0.5",
+                    "RG2 0.5 1\n", "RG2 0.5 1\nRG3 0.5 0.5\n" },
+        };
+
+        [Theory]
+        [MemberData(nameof(Other_Group_Counts))]
+        public void Group_counts_may_differ_between_patients_resources_and_institutions(string[] pairs)
+        {
+            Scenario.Enter(text =>
+            {
+                for (int i = 0; i < pairs.Length; i += 2)
+                    text = text.Replace(pairs[i], pairs[i + 1]);
+                return text;
+            });
+            DATA dat = new DATA(3);
+            Assert.Equal(5, dat.num_pg + dat.num_rg);
+            dat.divider = 3000;
+            new SIMULATION(3, dat, new Random(1), 1, 5);
+            OPTIMIZATION sol = new OPTIMIZATION(dat);
+            sol.Central_Optimization(3, dat, new SIMULATION(3, dat, new Random(1)));
+
+            // Every patient group holds a plan, and every resource group can send capacity to
+            // every patient group
+            Assert.Equal(dat.num_pg * dat.num_t_opt, sol.Central_Opt_Model.Overall_Pat_Group_List.Count);
+            foreach (P_Group pg in sol.Central_Opt_Model.Overall_Pat_Group_List)
+                Assert.Equal(1, pg.Alt_CP_List.Sum(x => x.y_value), 6);
+            foreach (I_Group ig in sol.Central_Opt_Model.Ins_Group_List)
+                Assert.All(ig.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1), cg => Assert.Equal(dat.num_pg, cg.out_transfers_list.Count));
+        }
     }
 }
