@@ -260,6 +260,12 @@ namespace EvdeBakim
             for (rg_iter = 0; rg_iter < data.num_rg; )
             {
                 ins_iter = 0;
+                //a group without resources has nothing to allocate
+                if (num_res_rg[rg_iter] == 0)
+                {
+                    rg_iter += 1;
+                    continue;
+                }
                 //until you allocate all resource of this rg_type
                 while (ins_iter < this.Ins_List.Count() && res_iter != num_res_rg[rg_iter])
                 {
@@ -643,6 +649,12 @@ namespace EvdeBakim
             for (rg_iter = 0; rg_iter < data.num_rg; )
             {
                 ins_iter = 0;
+                //a group without resources has nothing to allocate
+                if (data.num_timely_rg_agents_r_t[rg_iter, 0] == 0)
+                {
+                    rg_iter += 1;
+                    continue;
+                }
                 //until you allocate all resource of this rg_type
                 while (ins_iter < this.Ins_List.Count() && res_iter != data.num_timely_rg_agents_r_t[rg_iter, 0])
                 {
@@ -693,7 +705,8 @@ namespace EvdeBakim
                     {
                         rg_iter += 1;
 
-                        cum_res_iter = cum_res_iter + res_iter;
+                        //the group's block also holds the agents that only arrive with a supply increase
+                        cum_res_iter = cum_res_iter + this.Res_List.Count(x => x.RG_Type == rg_iter);
                         res_iter = 0;
 
                         break;

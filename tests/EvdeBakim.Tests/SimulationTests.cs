@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace EvdeBakim.Tests
@@ -35,12 +36,18 @@ namespace EvdeBakim.Tests
             }
         }
 
-        [Fact]
-        public void Snapshot_contracts_each_resource_once_for_period_one()
+        [Theory]
+        [InlineData("Supply -0.25 3 3", "Supply -0.25 3 3")]
+        // Agents that only arrive with the increase must not take the next group's places
+        [InlineData("Supply -0.25 3 3", "Supply 0.25 3 3")]
+        [InlineData("RG2 4\nTotal_Resource_Agents 8", "RG2 0\nTotal_Resource_Agents 4")]
+        public async Task Snapshot_contracts_each_resource_once_for_period_one(string from, string to)
         {
-            Scenario.Enter();
+            Scenario.Enter(text => text.Replace(from, to));
             DATA dat = new DATA(3);
-            SIMULATION snapshot = new SIMULATION(3, dat, new Random(1));
+            Task<SIMULATION> run = Task.Run(() => new SIMULATION(3, dat, new Random(1)));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(60000)));
+            SIMULATION snapshot = await run;
 
             for (int rg = 1; rg <= dat.num_rg; rg++)
             {
