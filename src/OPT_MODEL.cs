@@ -1696,10 +1696,7 @@ namespace EvdeBakim
 									if (my_ccg.v_value > data.epsilon)
 									{
 										Utilized_Hospital_Capacity_ig_t[ig_iter - 1, period_iter - 1] += (my_ccg.v_value * data.divider);
-										// Adds w, not v, to total_utilization, so the ratio
-										// compares contracted capacity against contracted
-										// capacity.
-										total_utilization += (my_ccg.w_value * data.divider);
+										total_utilization += (my_ccg.v_value * data.divider);
 									}
 
 								}
@@ -1716,7 +1713,7 @@ namespace EvdeBakim
 									if (my_ccg.v_value > data.epsilon)
 									{
 										Utilized_HomeCare_Capacity_ig_t[ig_iter - 1, period_iter - 1] += (my_ccg.v_value * data.divider);
-										total_utilization += (my_ccg.w_value * data.divider);
+										total_utilization += (my_ccg.v_value * data.divider);
 									}
 
 								}

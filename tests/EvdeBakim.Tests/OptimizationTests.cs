@@ -108,6 +108,17 @@ namespace EvdeBakim.Tests
             foreach (P_Group pg in central.Overall_Pat_Group_List)
                 Assert.Equal(1, pg.Alt_CP_List.Sum(x => x.y_value), 6);
 
+            // Efficiency is the used share of the contracted capacity, which is below one while
+            // the lead time lets v stay under w
+            for (int ig = 0; ig < dat.num_ig; ig++)
+                for (int t = 0; t < dat.num_t_opt; t++)
+                {
+                    double contracted = central.Contracted_Hospital_Capacity_ig_t[ig, t] + central.Contracted_HomeCare_Capacity_ig_t[ig, t];
+                    double utilized = central.Utilized_Hospital_Capacity_ig_t[ig, t] + central.Utilized_HomeCare_Capacity_ig_t[ig, t];
+                    if (contracted > dat.epsilon)
+                        Assert.Equal(utilized / contracted, central.Institution_Efficiency_ig_t[ig, t], 9);
+                }
+
             // Every phase solves the same system under more constraints, so the central optimum,
             // within its 1% gap, is at least the three actors' utilities added up
             Assert.True(central.Objective_Value > 0);
