@@ -1736,9 +1736,9 @@ namespace EvdeBakim
                 {
                     foreach (R_Group rg in Res_Group_List.FindAll(x => x.RG_Type == rg_iter))
                     {
-                        // RG_Timely_Capacity is already unscaled, so multiplying by the divider
-                        // here differs from the division used in the constraints.
-                        double time_cap = rg.RG_Timely_Capacity[period_iter - 1] * data.divider;
+                        // RG_Timely_Capacity is already unscaled, as are the contracted figures
+                        // once multiplied back by the divider.
+                        double time_cap = rg.RG_Timely_Capacity[period_iter - 1];
                         Available_Resource_Capacity_rg_t[rg_iter - 1, period_iter - 1] += time_cap;
 
                         foreach (CC_Group ccg in rg.CC_List.FindAll(x => x.Period == period_iter))
@@ -1767,9 +1767,8 @@ namespace EvdeBakim
                 {
                     for (int comp_iter = 0; comp_iter < data.num_comp; comp_iter++)
                     {
-                        // An exact comparison with 1; a binary returned as 0.9999999 leaves the
-                        // level at its default of 0.
-                        if (rg.z_value[period_iter, comp_iter] == 1)
+                        // A binary may come back just below 1, so it is read as chosen above 0.5.
+                        if (rg.z_value[period_iter, comp_iter] > 0.5)
                             R_Comp_Level_Opt_rg_t[rg.RG_Type - 1, period_iter] = comp_iter;
                     }
                 }
@@ -1781,7 +1780,7 @@ namespace EvdeBakim
                 {
                     for (int eff_iter = 0; eff_iter < data.num_eff; eff_iter++)
                     {
-                        if (ins.m_value[period_iter, eff_iter] == 1)
+                        if (ins.m_value[period_iter, eff_iter] > 0.5)
                             I_Efficiency_Level_Opt_ig_t[ins.IG_Type - 1, period_iter] = eff_iter;
                     }
                 }
