@@ -276,15 +276,16 @@ namespace EvdeBakim
             the_insgroup = ins;
             ins.CapGrouping_list.Add(this);
             //for further indexing purposes
+            //both levels keep the commitment and allocation lists, so Idle_Capacity can sum them
+            CC_List = new List<CC_Group>();
+            CA_list = new List<CA_Group>();
             if (CapGrouping_Level == 1)
             {
                 out_transfers_list = new List<CT_Group>();
-                CC_List = new List<CC_Group>();
             }
             if (CapGrouping_Level == 2)
             {
                 in_transfers_list = new List<CT_Group>();
-                CA_list = new List<CA_Group>();
                 CR_List = new List<CR_Group>();
             }
         }
