@@ -141,7 +141,7 @@ namespace EvdeBakim
             // order below, so every header, blank and data line must appear exactly where a
             // ReadLine expects it. An early end of file makes ReadLine return null, and the
             // following Trim then throws.
-            TextReader tr = new StreamReader(file_path + "P" + problem_num.ToString() + "_data.txt");
+            using TextReader tr = new StreamReader(file_path + "P" + problem_num.ToString() + "_data.txt");
             string line = tr.ReadLine().Trim();
             // On each data line words[0] is the row label and values start at words[1]. Splitting
             // on single spaces and tabs turns two adjacent separators into an empty token, which
