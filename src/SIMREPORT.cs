@@ -501,8 +501,11 @@ namespace EvdeBakim
                 str = null;
                 str = str + "R" + (rg_iter + 1).ToString() + "_Contracted/Available";
                 for (int i = 1; i <= data.num_t_sim; i++)
-                    str = str + ";" + (Sim_Model.Contracted_Resource_Capacity_rg_t[rg_iter, i - 1] /
-                                        Sim_Model.Available_Resource_Capacity_rg_t[rg_iter, i - 1] * 100).ToString() + "%";
+                    if (Sim_Model.Available_Resource_Capacity_rg_t[rg_iter, i - 1] > data.epsilon)
+                        str = str + ";" + (Sim_Model.Contracted_Resource_Capacity_rg_t[rg_iter, i - 1] /
+                                            Sim_Model.Available_Resource_Capacity_rg_t[rg_iter, i - 1] * 100).ToString() + "%";
+                    else
+                        str = str + ";" + "-%";
                 text.WriteLine(str);
             }
             str = null;
@@ -517,7 +520,10 @@ namespace EvdeBakim
                 }
                 // Again the sums are pooled, so groups with larger available capacity weigh more.
                 // For example, 10/20 and 30/40 give 40/60, which is 66.66...%.
-                str = str + ";" + (num / denom * 100).ToString() + "%";
+                if (denom > data.epsilon)
+                    str = str + ";" + (num / denom * 100).ToString() + "%";
+                else
+                    str = str + ";" + "-%";
             }
             text.WriteLine(str);
         }
