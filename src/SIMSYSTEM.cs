@@ -1512,7 +1512,7 @@ namespace EvdeBakim
             CR_coefficient = Return_Current_Cap_Req_Coefficient(data, best_cpa.the_ins, curr_period);
        
             //subtract objective function to realized utility gain
-            best_cpa.Realized_Utility_Gain = unit_cr_util_sum / standard_cr * CR_coefficient;
+            best_cpa.Realized_Utility_Gain = unit_cr_util_sum / (standard_cr * CR_coefficient);
 
         }//Capacity_Allocation_for_Real_and_Hiring_Firing end method
         //..................
