@@ -147,36 +147,36 @@ namespace EvdeBakim
             // The file name holds the current hour and minute, so two reports for the same k and m
             // within one minute write to the same path and the later one replaces the earlier.
             string Time_Report_FilePath = "Docs/Outputs/" + "Temp_Summary_P" + data.problem_ID + "_at_k_" + curr_iteration + "_m" + curr_phase + "_" + System.DateTime.Now.ToString("yyyy-MM-dd") + "_" + DateTime.Now.Hour + "." + DateTime.Now.Minute + ".csv";
-            System.IO.TextWriter TOFILE1009 = new System.IO.StreamWriter(Time_Report_FilePath);
-            string textt;
-            string headerstringg = "iter;phase;obj_value;gap_value;soln_time;delta";
-            TOFILE1009.WriteLine(headerstringg);
-            textt = "0;0;";
+            System.IO.TextWriter text = new System.IO.StreamWriter(Time_Report_FilePath);
+            string line;
+            string header = "iter;phase;obj_value;gap_value;soln_time;delta";
+            text.WriteLine(header);
+            line = "0;0;";
             // Only the central objective is multiplied by data.divider. Framework objectives are
             // written unscaled.
-            textt = textt + (Central_Opt_Model.Objective_Value * data.divider) + ";";
-            textt = textt + Central_Opt_Model.Gap_Value + ";";
-            textt = textt + Central_Opt_Model.Soln_Time + ";";
-            TOFILE1009.WriteLine(textt);
+            line = line + (Central_Opt_Model.Objective_Value * data.divider) + ";";
+            line = line + Central_Opt_Model.Gap_Value + ";";
+            line = line + Central_Opt_Model.Soln_Time + ";";
+            text.WriteLine(line);
             for (int k1 = 1; k1 <= curr_iteration; k1++)
             {
                 // Phases past curr_phase in the last iteration may still be null. Those rows get
                 // dash placeholders in place of values.
                 for (int m1 = 1; m1 <= data.num_m; m1++)
                 {
-                    textt = k1 + ";" + m1 + ";";
+                    line = k1 + ";" + m1 + ";";
                     if (Opt_Framework_Array[k1 - 1, m1 - 1] != null)
                     {
-                        textt = textt + Opt_Framework_Array[k1 - 1, m1 - 1].Objective_Value + ";";
-                        textt = textt + Opt_Framework_Array[k1 - 1, m1 - 1].Gap_Value + ";";
-                        textt = textt + Opt_Framework_Array[k1 - 1, m1 - 1].Soln_Time + ";";
-                        textt = textt + delta[k1 - 1, m1 - 1] + ";";
-                        TOFILE1009.WriteLine(textt);
+                        line = line + Opt_Framework_Array[k1 - 1, m1 - 1].Objective_Value + ";";
+                        line = line + Opt_Framework_Array[k1 - 1, m1 - 1].Gap_Value + ";";
+                        line = line + Opt_Framework_Array[k1 - 1, m1 - 1].Soln_Time + ";";
+                        line = line + delta[k1 - 1, m1 - 1] + ";";
+                        text.WriteLine(line);
                     }
-                    else TOFILE1009.WriteLine(textt + "-;-;-;");
+                    else text.WriteLine(line + "-;-;-;");
                 }
             }
-            TOFILE1009.Close();
+            text.Close();
         }
     }
 }

@@ -518,8 +518,8 @@ namespace EvdeBakim
                             {
 
                                 {
-                                    ILinearNumExpr dat = Cplex_Model.LinearNumExpr();
-                                    dat.AddTerm(1.0, ccg.w_var);
+                                    ILinearNumExpr EQU_Hire_Fire_Balance = Cplex_Model.LinearNumExpr();
+                                    EQU_Hire_Fire_Balance.AddTerm(1.0, ccg.w_var);
 
                                     int lead_time = ccg.the_resgroup.Lead_Time;
                                     // When t - L <= 0 no hiring or firing can have arrived yet, so
@@ -529,12 +529,12 @@ namespace EvdeBakim
                                         // The lookup has no level filter, so it relies on the
                                         // first matching grouping holding this resource's contract
                                         // group; that group must exist at t - L.
-                                        dat.AddTerm(-1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - lead_time && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).h_var);
-                                        dat.AddTerm(1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - lead_time && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).f_var);
+                                        EQU_Hire_Fire_Balance.AddTerm(-1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - lead_time && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).h_var);
+                                        EQU_Hire_Fire_Balance.AddTerm(1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - lead_time && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).f_var);
                                     }
 
-                                    dat.AddTerm(-1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - 1 && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).w_var);
-                                    Cplex_Model.AddEq(0.0, dat);
+                                    EQU_Hire_Fire_Balance.AddTerm(-1.0, ins.CapGrouping_list.Find(x => x.CapGrouping_Type == gg.CapGrouping_Type && x.Period == gg.Period - 1 && x.CarePlanAlt_Type == gg.CarePlanAlt_Type).CC_List.Find(x => x.the_resgroup == ccg.the_resgroup).w_var);
+                                    Cplex_Model.AddEq(0.0, EQU_Hire_Fire_Balance);
                                 }
                             }
                         }
@@ -782,9 +782,9 @@ namespace EvdeBakim
                         double val_1 = 0;
                         for (int comp = 0; comp < data.num_comp; comp++)
                         {
-                            double currrent_utility = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", x, y, z, w, comp, data, v);
-                            double curr_utility_for_per_patient = currrent_utility;
-                            curr_utility_for_per_patient = data.Normalize_Unit_Utilities(data, currrent_utility, "patient");
+                            double current_utility = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", x, y, z, w, comp, data, v);
+                            double curr_utility_for_per_patient = current_utility;
+                            curr_utility_for_per_patient = data.Normalize_Unit_Utilities(data, current_utility, "patient");
                             double curr_utility_for_per_unit = curr_utility_for_per_patient;
                             // Home care plans (type 2) are converted to hospital capacity units
                             // using the ratio of standard requirements for plan 1 to plan 2.
@@ -810,9 +810,9 @@ namespace EvdeBakim
                         {
                             for (int eff = 0; eff < data.num_eff; eff++)
                             {
-                                double currrent_utility = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", x, y, z, w, comp, data, v);
-                                double curr_utility_for_per_patient = currrent_utility;
-                                curr_utility_for_per_patient = data.Normalize_Unit_Utilities(data, currrent_utility, "patient");
+                                double current_utility = data.Calculate_Patients_Unit_Cap_Flow_Utility("Opt", x, y, z, w, comp, data, v);
+                                double curr_utility_for_per_patient = current_utility;
+                                curr_utility_for_per_patient = data.Normalize_Unit_Utilities(data, current_utility, "patient");
 
                                 double curr_utility_for_per_unit = curr_utility_for_per_patient;
                                 if (ctg.the_from_group.CarePlanAlt_Type == 2)
@@ -1221,7 +1221,7 @@ namespace EvdeBakim
             {
                 for (int period_iter = 1; period_iter <= data.num_t_opt; period_iter++)
                 {
-                    ILinearNumExpr prev_pat_obj = Cplex_Model.LinearNumExpr();
+                    ILinearNumExpr prev_ins_obj = Cplex_Model.LinearNumExpr();
                     double sum = 0;
 
                     foreach (CG_Group cgg in ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1 && x.Period == period_iter))
@@ -1229,7 +1229,7 @@ namespace EvdeBakim
                         foreach (CT_Group ctg in cgg.out_transfers_list)
                         {
 
-                            prev_pat_obj.AddTerm(1.0, ctg.e_var);
+                            prev_ins_obj.AddTerm(1.0, ctg.e_var);
                             sum += Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ins.InsGroupID).CapGrouping_list.Find(x => x.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(x => x.CTGroup_ID == ctg.CTGroup_ID).e_var);
                         }
                     }
@@ -1243,7 +1243,7 @@ namespace EvdeBakim
                         double curr_obj_ub = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
                         ub = curr_obj_ub;
                     }
-                    Cplex_Model.AddRange(lb, prev_pat_obj, ub);
+                    Cplex_Model.AddRange(lb, prev_ins_obj, ub);
 
                 }
             }
@@ -1260,7 +1260,7 @@ namespace EvdeBakim
             {
                 for (int period_iter = 1; period_iter <= data.num_t_opt; period_iter++)
                 {
-                    ILinearNumExpr prev_pat_obj = Cplex_Model.LinearNumExpr();
+                    ILinearNumExpr prev_res_obj = Cplex_Model.LinearNumExpr();
                     double sum = 0;
 
                     foreach (I_Group ins in this.Ins_Group_List)
@@ -1269,7 +1269,7 @@ namespace EvdeBakim
                         {
                             foreach (CT_Group ctg in cgg.out_transfers_list)
                             {
-                                prev_pat_obj.AddTerm(1.0, ctg.f_var);
+                                prev_res_obj.AddTerm(1.0, ctg.f_var);
                                 sum += Opt_Framework[prev_iteration - 1, prev_phase - 1].Cplex_Model.GetValue(Opt_Framework[prev_iteration - 1, prev_phase - 1].Ins_Group_List.Find(x => x.InsGroupID == ins.InsGroupID).CapGrouping_list.Find(x => x.capgrouping_ID == cgg.capgrouping_ID).out_transfers_list.Find(x => x.CTGroup_ID == ctg.CTGroup_ID).f_var);
                             }
 
@@ -1283,7 +1283,7 @@ namespace EvdeBakim
                         double curr_obj_ub = Opt_Framework[prev_iteration - 1, prev_phase - 1].Objective_UB;
                         ub = curr_obj_ub;
                     }
-                    Cplex_Model.AddRange(lb, prev_pat_obj, ub);
+                    Cplex_Model.AddRange(lb, prev_res_obj, ub);
 
                 }
 
@@ -1670,12 +1670,12 @@ namespace EvdeBakim
             {
                 for (int ig_iter = 1; ig_iter <= data.num_ig; ig_iter++)
                 {
-                    I_Group rand_ins = Ins_Group_List.Find(x => x.IG_Type == ig_iter);
+                    I_Group curr_ins = Ins_Group_List.Find(x => x.IG_Type == ig_iter);
 
                     total_utilization = 0.0;
                     total_capacity = 0.0;
 
-					foreach (CG_Group my_cg in rand_ins.CapGrouping_list.FindAll(x => x.Period == period_iter && x.CapGrouping_Level==1))
+					foreach (CG_Group my_cg in curr_ins.CapGrouping_list.FindAll(x => x.Period == period_iter && x.CapGrouping_Level==1))
 					{
 						if (my_cg.CC_List != null)
 						{
@@ -1705,7 +1705,7 @@ namespace EvdeBakim
 									// institution has capacity for that period
 									if (my_ccg.w_value > data.epsilon)
 									{
-										Contracted_HomeCare_Capacity_ig_t[rand_ins.IG_Type - 1, period_iter - 1] += (my_ccg.w_value * data.divider);
+										Contracted_HomeCare_Capacity_ig_t[curr_ins.IG_Type - 1, period_iter - 1] += (my_ccg.w_value * data.divider);
 										total_capacity += (my_ccg.w_value * data.divider);
 									}
 

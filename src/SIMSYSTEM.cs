@@ -1042,20 +1042,20 @@ namespace EvdeBakim
                 // The starting value -1 assumes normalized utilities are at least -1. The plan
                 // keeps its best value over all resource groups.
                 double current_max_normalized_patient_unconstrained_utility = -1;
-                double unconstrained_unit_cap_flow_uitility = -1;
-                double unconstrained_normalized_unit_cap_flow_uitility = -1;
+                double unconstrained_unit_cap_flow_utility = -1;
+                double unconstrained_normalized_unit_cap_flow_utility = -1;
 
                 for (int rg_iter = 0; rg_iter < data.num_rg; rg_iter++)
                 {
                     int COMP = Res_Competition_Levels_rg_t[rg_iter, curr_period - 1];
 
-                    unconstrained_unit_cap_flow_uitility = Math.Round(data.Calculate_Patients_Unit_Cap_Flow_Utility("Sim", PG, IG, rg_iter, CPA, COMP, data, curr_period),8);
+                    unconstrained_unit_cap_flow_utility = Math.Round(data.Calculate_Patients_Unit_Cap_Flow_Utility("Sim", PG, IG, rg_iter, CPA, COMP, data, curr_period),8);
 
-                    unconstrained_normalized_unit_cap_flow_uitility = Math.Round(data.Normalize_Unit_Utilities(data, unconstrained_unit_cap_flow_uitility, "patient"),8);
+                    unconstrained_normalized_unit_cap_flow_utility = Math.Round(data.Normalize_Unit_Utilities(data, unconstrained_unit_cap_flow_utility, "patient"),8);
 
-                    if (unconstrained_normalized_unit_cap_flow_uitility > current_max_normalized_patient_unconstrained_utility)
+                    if (unconstrained_normalized_unit_cap_flow_utility > current_max_normalized_patient_unconstrained_utility)
                     {
-                        current_max_normalized_patient_unconstrained_utility = unconstrained_normalized_unit_cap_flow_uitility;
+                        current_max_normalized_patient_unconstrained_utility = unconstrained_normalized_unit_cap_flow_utility;
                     }//end if
                 }//end for rg_iter
 
@@ -1104,8 +1104,8 @@ namespace EvdeBakim
 
 
             double current_max_normalized_patient_constrained_utility = -1;
-            double constrained_unit_cap_flow_uitility = -1;
-            double constrained_normalized_unit_cap_flow_uitility = -1;
+            double constrained_unit_cap_flow_utility = -1;
+            double constrained_normalized_unit_cap_flow_utility = -1;
 
 
             //change to first come first served, since can be empty system
@@ -1113,14 +1113,14 @@ namespace EvdeBakim
             {
                 //continue only for feasible cpa's
                 int COMP = Res_Competition_Levels_rg_t[rg_iter, curr_period - 1];
-                constrained_unit_cap_flow_uitility = Math.Round(data.Calculate_Patients_Unit_Cap_Flow_Utility("Sim", pat_type, ins_type, rg_iter, CPA_type, COMP, data, curr_period),8);
+                constrained_unit_cap_flow_utility = Math.Round(data.Calculate_Patients_Unit_Cap_Flow_Utility("Sim", pat_type, ins_type, rg_iter, CPA_type, COMP, data, curr_period),8);
 
-                constrained_normalized_unit_cap_flow_uitility = Math.Round(data.Normalize_Unit_Utilities(data, constrained_unit_cap_flow_uitility, "patient"),8);
+                constrained_normalized_unit_cap_flow_utility = Math.Round(data.Normalize_Unit_Utilities(data, constrained_unit_cap_flow_utility, "patient"),8);
 
                 // Strict > keeps the lowest resource group index on ties.
-                if (constrained_normalized_unit_cap_flow_uitility > first_max_normalized_patient_constrained_utility)
+                if (constrained_normalized_unit_cap_flow_utility > first_max_normalized_patient_constrained_utility)
                 {
-                    first_max_normalized_patient_constrained_utility = constrained_normalized_unit_cap_flow_uitility;
+                    first_max_normalized_patient_constrained_utility = constrained_normalized_unit_cap_flow_utility;
                     res_type = rg_iter;
 
                 }//end if
