@@ -6,20 +6,20 @@ using ILOG.CPLEX;
 namespace EvdeBakim
 {
     /// <summary>
-    /// One object is created per combination of instrument, resource, care plan and instant group
+    /// One object is created per combination of institution, resource, care plan and instant group
     /// at one period. The constructor registers it with all three parent lists.
     /// </summary>
     class CC_Group //capacity committment group, defined as a decision about an amount of resource capacity to be allocated to an offerable care plan alternative at time t, offering time must be on or after t
     {
         public double GroupCapacity; //actual amount of capacity of each resource group type that is demanded by the CC_Group (even though some of the capacity is not usable until its lead time has completed - this is used in resource utilization results)
         public int Period; //period of the offering
-        public I_Group the_insgroup; //instrument group associated with this capacity committment
+        public I_Group the_insgroup; //institution group associated with this capacity committment
         public R_Group the_resgroup; //resource group associated with this capacity committment
         public CG_Group the_instant_group; //instant group associated with this capacity committment
         public int CPA_Type; //the care plan type associated with this capacity committment
         public string CCGroup_ID; //the capacity committment group ID for output file
 
-        public INumVar v_var; //capacity committment group variable itself, integer variable - note that at some  time-instrument-care plan combinations, this may not exist, then it defaults to null INumVar
+        public INumVar v_var; //capacity committment group variable itself, integer variable - note that at some  time-institution-care plan combinations, this may not exist, then it defaults to null INumVar
         public string v_name; //name of capacity commitment group variable
         public double v_value; //value of capacity commitment group variable
         public INumVar w_var; //capacity committment group variable itself, continous variable, always exists
@@ -47,7 +47,7 @@ namespace EvdeBakim
             the_instant_group = capgroup;
             // These back-links let the parent groups find their commitments without searching.
             // Building the same combination twice adds it twice.
-            the_insgroup.CC_List.Add(this); //add this to the list of CCs of the associated instrument group
+            the_insgroup.CC_List.Add(this); //add this to the list of CCs of the associated institution group
             the_resgroup.CC_List.Add(this); //add this to the list of CCs of the associated resource group
             the_instant_group.CC_List.Add(this); //add this to the list of CCs of the associated capacity commitment group
 
@@ -94,13 +94,13 @@ namespace EvdeBakim
     }
 
     /// <summary>
-    /// One offering decision for a patient group, instrument and care plan at a given period.
+    /// One offering decision for a patient group, institution and care plan at a given period.
     /// </summary>
     class CPA_Group //care plan alternative group
     {
         public int Offered_Period; //period of treatment offering
         public int CPA_Type; //type of care plan alteratnive
-        public I_Group the_insgroup; //instrument group relevant to this alternative
+        public I_Group the_insgroup; //institution group relevant to this alternative
         public P_Group the_patgroup; //patient group relevant to this alternative
         public CR_Group the_capreq; //capacity requirement group associated with this care plan alternative
         public string CPAGroup_ID; //name of care plan alternative group to be used in output file
@@ -110,7 +110,7 @@ namespace EvdeBakim
         public double y_value; //value of the y_var
 
         /// <summary>
-        /// Registers itself with the patient group and the instrument group. the_capreq stays null
+        /// Registers itself with the patient group and the institution group. the_capreq stays null
         /// until a CR_Group is built for this alternative.
         /// </summary>
         public CPA_Group(I_Group ins, P_Group new_pat, int type, int offer_time, DATA data, Cplex Cplex_Model)
@@ -122,9 +122,9 @@ namespace EvdeBakim
             Offered_Period = offer_time;
 
             new_pat.Alt_CP_List.Add(this); //add this alternative group to the patient group's offerable alternatives list
-            ins.Offered_CP_List.Add(this);  //add this alternative group to the instrument group's offerable alternatives list
+            ins.Offered_CP_List.Add(this);  //add this alternative group to the institution group's offerable alternatives list
 
-            // The ID combines the patient and instrument IDs, so both must already be set.
+            // The ID combines the patient and institution IDs, so both must already be set.
             CPAGroup_ID = the_patgroup.PatGroup_ID + "-" + the_insgroup.InsGroupID + ".c" + CPA_Type; //ID
 
             y_name = "y(t" + Offered_Period.ToString() + ",p" + the_patgroup.PG_Type.ToString() + ",i" + the_insgroup.IG_Type.ToString() + ",c" + CPA_Type.ToString() + ")"; //variable name
@@ -172,7 +172,7 @@ namespace EvdeBakim
     class CA_Group //capacity allocation group
     {
 
-        public double GroupCapacity; //actual amount of capacity of the instrument group required by this allocation (even though some of the capacity might not be used until its lead time completes - this is used in the resource utilization results)
+        public double GroupCapacity; //actual amount of capacity of the institution group required by this allocation (even though some of the capacity might not be used until its lead time completes - this is used in the resource utilization results)
         public int Period; //period of offering
         public CG_Group the_capgroup; //upward link to instant group
         public CR_Group the_capreq; //associated capacity requirement group
@@ -200,7 +200,7 @@ namespace EvdeBakim
             the_capgroup.CA_list.Add(this);
 
             // The indices are taken from the requirement's care plan alternative and the group's
-            // instrument type. The group's own CarePlanAlt_Type is not used.
+            // institution type. The group's own CarePlanAlt_Type is not used.
             x_name = "x(t" + Period.ToString() + ",p" + the_capreq.the_careplanalt.the_patgroup.PG_Type.ToString() + ",i" + the_capgroup.the_insgroup.IG_Type.ToString() + ",c" + the_capreq.the_careplanalt.CPA_Type.ToString() + ",g" + the_capgroup.CapGrouping_Type.ToString() + ")"; //define the variable name
             x_var = Cplex_Model.NumVar(0, double.MaxValue, NumVarType.Float, x_name); //define the variable
             if (the_capgroup.the_insgroup.the_system.the_opt_methodology != null)
@@ -212,7 +212,7 @@ namespace EvdeBakim
     }
 
     /// <summary>
-    /// Instant grouping of an instrument's care plan capacity at one period. Level 1 groups by
+    /// Instant grouping of an institution's care plan capacity at one period. Level 1 groups by
     /// resource mix and level 2 by patient group.
     /// </summary>
     class CG_Group //instant group class
@@ -224,7 +224,7 @@ namespace EvdeBakim
         public int Period; //period of offering
         public double Hiring; //hiring
         public double Firing; //firing
-        public I_Group the_insgroup; //instrument group relevant to this CG
+        public I_Group the_insgroup; //institution group relevant to this CG
         public List<CC_Group> CC_List; //List of Capacity Commitment groups associated with this instant group,
         public List<CR_Group> CR_List; //List of capacity requirement groups associated with this instant grouping
         public List<CA_Group> CA_list; //List of capacity allocation groups associated with this instant grouping

@@ -6,22 +6,22 @@ using ILOG.CPLEX;
 namespace EvdeBakim
 {
     /// <summary>
-    /// Holds one instrument type's per-period fixed-cost variables and the lists of groups that
+    /// Holds one institution type's per-period fixed-cost variables and the lists of groups that
     /// link back to it.
     /// </summary>
-    class I_Group //there is a one-to-one relationship between instruments and I_Group instances
+    class I_Group //there is a one-to-one relationship between institution types and I_Group instances
     {
-        public int IG_Type; //Instrument Type
+        public int IG_Type; //Institution Type
         public OPT_MODEL the_system; //Pointer to the optimization model
-        public List<CC_Group> CC_List;//Capacity Commitment groups associated with this instrument group        
-        public List<CPA_Group> Offered_CP_List; //List of care plan alternatives that are offerable by this instrument group (for limited general case)        
-        public List<CG_Group> CapGrouping_list; //List of capacity groupings associated with this instrument group, Pointer included for more efficient retrieval
-        public string InsGroupID; //name of instrument group object to be used in output file
+        public List<CC_Group> CC_List;//Capacity Commitment groups associated with this institution group        
+        public List<CPA_Group> Offered_CP_List; //List of care plan alternatives that are offerable by this institution group (for limited general case)        
+        public List<CG_Group> CapGrouping_list; //List of capacity groupings associated with this institution group, Pointer included for more efficient retrieval
+        public string InsGroupID; //name of institution group object to be used in output file
 
-        public INumVar[,] m_var; //INumVar pointers corresponding to the value of the binary part of the fixed cost for an instrument group, index t is for time and e is for the transition index
+        public INumVar[,] m_var; //INumVar pointers corresponding to the value of the binary part of the fixed cost for an institution group, index t is for time and e is for the transition index
         public string[,] m_name; //name of each INumVar for result outputs
         public double[,] m_value; //value of each INumVar
-        public INumVar[,] n_var; //INumVar pointers corresponding to the value of the variable part of the fixed cost for an instrument group, index t is for time and e is for the transition index
+        public INumVar[,] n_var; //INumVar pointers corresponding to the value of the variable part of the fixed cost for an institution group, index t is for time and e is for the transition index
         public string[,] n_name; //name of each INumVar for result outputs
         public double[,] n_value; //value of each INumVar
 
