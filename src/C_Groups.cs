@@ -268,9 +268,9 @@ namespace EvdeBakim
             // Only level 1 is treated specially; any other level gets the patient-group form of
             // the ID.
             if (CapGrouping_Level == 1) //define ID
-                capgrouping_ID = "g/" + ins.InsGroupID.ToString() + ".c" + cpa_type.ToString() + ".r" + cg_type.ToString() + "/t" + time.ToString();
+                capgrouping_ID = "g/" + ins.InsGroupID + ".c" + cpa_type.ToString() + ".r" + cg_type.ToString() + "/t" + time.ToString();
             else
-                capgrouping_ID = "g/" + ins.InsGroupID.ToString() + ".c" + cpa_type.ToString() + ".p" + cg_type.ToString() + "/t" + time.ToString();
+                capgrouping_ID = "g/" + ins.InsGroupID + ".c" + cpa_type.ToString() + ".p" + cg_type.ToString() + "/t" + time.ToString();
             Hiring = 0;
             Firing = 0;
             the_insgroup = ins;

@@ -83,8 +83,7 @@ namespace EvdeBakim
 
                         foreach (ContractedCap cap in future_periods_cc_list)
                         {
-                            ContractedCap the_cc = cap;
-                            the_cc.Change_Capacity_and_Make_Arrangements(-1 * excess_qty, data, Sim_Model, message);
+                            cap.Change_Capacity_and_Make_Arrangements(-1 * excess_qty, data, Sim_Model, message);
                         }
                         excess_qty = 0;
                         break;
@@ -98,8 +97,7 @@ namespace EvdeBakim
 
                         foreach (ContractedCap cap in future_periods_cc_list)
                         {
-                            ContractedCap the_cc = cap;
-                            the_cc.Change_Capacity_and_Make_Arrangements(-1 * removed_qty, data, Sim_Model, message);
+                            cap.Change_Capacity_and_Make_Arrangements(-1 * removed_qty, data, Sim_Model, message);
                         }
 
                         //Remove cc's
@@ -110,8 +108,7 @@ namespace EvdeBakim
                         
                         foreach (ContractedCap cap in cc_list_to_be_removed) 
                         {
-                            ContractedCap the_cc = cap;
-                            the_cc.Remove_and_Dispose();
+                            cap.Remove_and_Dispose();
                         }
 
                         // For example, an excess of 5 with a contract of 3 leaves 2 to be taken
@@ -226,10 +223,7 @@ namespace EvdeBakim
                         ContractedCap new_cc = new ContractedCap(i, r, cg, to_period);
                         new_cc.Change_Capacity_and_Make_Arrangements(inc, data, Sim_Model, message);
 
-                        // The placeholder is replaced straight away. It only gives the chain
-                        // variable an initial value.
-                        ContractedCap prev_new_cc = new ContractedCap(null, null, null, to_period);
-                        prev_new_cc = new_cc;
+                        ContractedCap prev_new_cc = new_cc;
                         //create contracted caps for next periods
                         for (int period_iter = to_period + 1; period_iter <= data.num_t_sim; ++period_iter)
                         {
@@ -259,8 +253,7 @@ namespace EvdeBakim
                         ContractedCap new_cc = new ContractedCap(i, r, cg, to_period);
                         new_cc.Change_Capacity_and_Make_Arrangements(inc, data, Sim_Model, message);
 
-                        ContractedCap prev_new_cc = new ContractedCap(null, null, null, to_period);
-                        prev_new_cc = new_cc;
+                        ContractedCap prev_new_cc = new_cc;
                         //create contracted caps for next periods
                         for (int period_iter = to_period + 1; period_iter <= data.num_t_sim; ++period_iter)
                         {

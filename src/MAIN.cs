@@ -16,7 +16,6 @@ namespace EvdeBakim
 
             Console.WriteLine("... Loading Data for Problem : " + problem_class);
             Random rnd;
-            EvdeBakim.SIMULATION[] samples = new EvdeBakim.SIMULATION[numberofIterations];
             
             // REP starts at 1, so replications run 1 through numberofIterations inclusive, five in
             // all.

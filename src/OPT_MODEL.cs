@@ -129,8 +129,7 @@ namespace EvdeBakim
             // prev_vars holds exactly vars_iter entries for the MIP start.
             if(the_opt_methodology != null)
             {
-                // The length is vars_iter - 1 + 1, which equals vars_iter.
-                the_opt_methodology.prev_vars = new INumVar[the_opt_methodology.vars_iter-1 + 1];
+                the_opt_methodology.prev_vars = new INumVar[the_opt_methodology.vars_iter];
                 for(int i = 0; i <the_opt_methodology.vars_iter; i++)
                 {
                     the_opt_methodology.prev_vars[i] = the_opt_methodology.vars[i];
@@ -206,18 +205,14 @@ namespace EvdeBakim
             int N = 1;
             foreach (I_Group ins in Ins_Group_List)
             {
-                I_Group my_ins = ins;
-
                 foreach (R_Group res in Res_Group_List)
                 {
-                    R_Group my_res = res;
-
                     for (int t = 0; t < data.num_t_opt; t++)
                     {
                         for (int i = 0; i < data.num_c; i++)
                         {
                             // Create CarePlanAltGroup
-                            CG_Group Added_Conceptual_Group = new CG_Group(data, my_ins, i + 1, my_res.RG_Type, N, t + 1);
+                            CG_Group Added_Conceptual_Group = new CG_Group(data, ins, i + 1, res.RG_Type, N, t + 1);
                         }
                     }
                 }
@@ -229,8 +224,6 @@ namespace EvdeBakim
 
             foreach (I_Group ins in Ins_Group_List)
             {
-                I_Group my_ins = ins;
-
                 for (int pg_iter = 0; pg_iter < data.num_pg; pg_iter++)
                 {
                     for (int t = 0; t < data.num_t_opt; t++)
@@ -238,7 +231,7 @@ namespace EvdeBakim
                         for (int i = 0; i < data.num_c; i++)
                         {
                             // Create CarePlanAltGroup
-                            CG_Group Added_Conceptual_Group = new CG_Group(data, my_ins, i + 1, pg_iter + 1, N, t + 1);
+                            CG_Group Added_Conceptual_Group = new CG_Group(data, ins, i + 1, pg_iter + 1, N, t + 1);
                         }
                     }
                 }
@@ -300,7 +293,7 @@ namespace EvdeBakim
 
                     // The capacity requirement takes the standard requirement of this care plan
                     // type; std_cr_c is indexed with the one-based type minus one.
-                    CR_Group och = new CR_Group(the_cap_group, my_cp, data.std_cr_c[my_cp.CPA_Type - 1], my_cp.Offered_Period);
+                    CR_Group Added_CR = new CR_Group(the_cap_group, my_cp, data.std_cr_c[my_cp.CPA_Type - 1], my_cp.Offered_Period);
                 }
             }
         }
@@ -1299,51 +1292,33 @@ namespace EvdeBakim
             ILinearNumExpr CENTRAL_OBJECTIVE = Cplex_Model.LinearNumExpr();
             foreach (I_Group ins in Ins_Group_List)
             {
-                I_Group my_ins = ins;
-
-                foreach (CG_Group cg in my_ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
+                foreach (CG_Group cg in ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
                 {
-                    CG_Group my_cg = cg;
-
-                    foreach (CT_Group ctg in my_cg.out_transfers_list)
+                    foreach (CT_Group ctg in cg.out_transfers_list)
                     {
-                        CT_Group my_transfer = ctg;
-
-                        CENTRAL_OBJECTIVE.AddTerm(1.0, my_transfer.d_var);
+                        CENTRAL_OBJECTIVE.AddTerm(1.0, ctg.d_var);
                     }
                 }
             }
 
             foreach (I_Group ins in Ins_Group_List)
             {
-                I_Group my_ins = ins;
-
-                foreach (CG_Group cg in my_ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
+                foreach (CG_Group cg in ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
                 {
-                    CG_Group my_cg = cg;
-
-                    foreach (CT_Group ctg in my_cg.out_transfers_list)
+                    foreach (CT_Group ctg in cg.out_transfers_list)
                     {
-                        CT_Group my_transfer = ctg;
-
-                        CENTRAL_OBJECTIVE.AddTerm(1.0, my_transfer.e_var);
+                        CENTRAL_OBJECTIVE.AddTerm(1.0, ctg.e_var);
                     }
                 }
             }
 
             foreach (I_Group ins in Ins_Group_List)
             {
-                I_Group my_ins = ins;
-
-                foreach (CG_Group cg in my_ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
+                foreach (CG_Group cg in ins.CapGrouping_list.FindAll(x => x.CapGrouping_Level == 1))
                 {
-                    CG_Group my_cg = cg;
-
-                    foreach (CT_Group ctg in my_cg.out_transfers_list)
+                    foreach (CT_Group ctg in cg.out_transfers_list)
                     {
-                        CT_Group my_transfer = ctg;
-
-                        CENTRAL_OBJECTIVE.AddTerm(1.0, my_transfer.f_var);
+                        CENTRAL_OBJECTIVE.AddTerm(1.0, ctg.f_var);
                     }
                 }
             }
@@ -1516,9 +1491,6 @@ namespace EvdeBakim
             {
                 if (the_opt_methodology != null)
                 {
-                    // The new array is discarded straight away, because GetValues returns its own
-                    // array.
-                    the_opt_methodology.prev_values = new double[the_opt_methodology.prev_vars.Count()];
                     the_opt_methodology.prev_values = Cplex_Model.GetValues(the_opt_methodology.prev_vars);
                     // Releases the large buffer; the next model rebuild fills it again.
                     the_opt_methodology.vars = null;
@@ -1679,10 +1651,8 @@ namespace EvdeBakim
 					{
 						if (my_cg.CC_List != null)
 						{
-							foreach (CC_Group ccg in my_cg.CC_List)
+							foreach (CC_Group my_ccg in my_cg.CC_List)
 							{
-								CC_Group my_ccg = ccg;
-
 								if (my_ccg.the_instant_group.CarePlanAlt_Type == 1)
 								{
 									// institution has capacity for that period

@@ -82,8 +82,7 @@ namespace EvdeBakim
 
                     for (int cg_level = 1; cg_level <= 2; cg_level++)
                     {
-                        //initialize prev cg
-                        CapGrouping prev_cg = new CapGrouping(data, null, 1, cg_level, 1, 1);
+                        CapGrouping prev_cg;
 
                         for (int c_iter = 1; c_iter <= data.num_c; c_iter++)
                         {
@@ -297,8 +296,7 @@ namespace EvdeBakim
                                 new_CC.Change_Capacity_and_Make_Arrangements(contracted_cap, data, Sim_Model, message);
 
                                 //initialize the former-next link in  singly-linked list
-                                ContractedCap former_CC = new ContractedCap(null, null, null, t);
-                                former_CC = new_CC;
+                                ContractedCap former_CC = new_CC;
 
                                 //initialize and create the linked list all along periods
                                 for (t = 2; t <= data.num_t_sim; t++)
@@ -405,8 +403,7 @@ namespace EvdeBakim
                 new_CC.Change_Capacity_and_Make_Arrangements(contracted_cap, data, Sim_Model, message);
 
                 //initialize the former-next link in  singly-linked list
-                ContractedCap former_CC = new ContractedCap(null, null, null, t);
-                former_CC = new_CC;
+                ContractedCap former_CC = new_CC;
 
                 //initialize and create the linked list all along periods
                 for (t = 2; t <= data.num_t_sim; t++)
@@ -530,9 +527,6 @@ namespace EvdeBakim
 
                     for (int cg_level = 1; cg_level <= 2; cg_level++)
                     {
-                        //initialize prev cg
-                        CapGrouping prev_cg = new CapGrouping(data, null, 1, cg_level, 1, 1);
-
                         for (int t_iter = 1, c_iter = 1; c_iter <= data.num_c; c_iter++)
                         {
                             for (int rg_iter = 1; rg_iter <= data.num_rg; rg_iter++)
@@ -689,11 +683,6 @@ namespace EvdeBakim
                             {
                                 ContractedCap new_CC = new ContractedCap(curr_ins, curr_res, shuffled_cg, t);
                                 new_CC.Change_Capacity_and_Make_Arrangements(arrangement_cap, data, Sim_Model, message);
-
-                                //initialize the former-next link in  singly-linked list
-                                ContractedCap former_CC = new ContractedCap(null, null, null, t);
-                                former_CC = new_CC;
-
                             }
                             res_iter += 1;
                         }
@@ -967,7 +956,7 @@ namespace EvdeBakim
                 else//there are patients remaining
                 {
 
-                    int remaining_pat =   (int)(data.tot_p_agents - temp_t_plus_one_dash_pat);
+                    int remaining_pat = data.tot_p_agents - temp_t_plus_one_dash_pat;
 
                     required_standard_cr = data.std_cr_c[curr_cg.CPA_Type - 1];
 

@@ -103,9 +103,8 @@ namespace EvdeBakim
                 List<CapGrouping> ShuffledCG_t = new List<CapGrouping>();
                 ShuffledCG_t = Sim_Model.Shuffle_CapGrouping_List(
                     random_number, CapGroup_t, ShuffledCG_t);
-                foreach (CapGrouping CG_icj in ShuffledCG_t)
+                foreach (CapGrouping CG in ShuffledCG_t)
                 {
-                    CapGrouping CG = CG_icj;
                     double Utilized_CapX = ro(CG._Utilized_Cap);
                     double Total_CapX = ro(CG._Total_Cap);
                     // Groups with total capacity at or below epsilon skip the netting. They act on
